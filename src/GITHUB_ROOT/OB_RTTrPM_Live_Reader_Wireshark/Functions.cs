@@ -1,4 +1,3 @@
-using RTTrP_Reader.RTTrPMSchema;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace RTTrP_Reader
+{
+    public partial class App : Application
+    {
+    }
+}
