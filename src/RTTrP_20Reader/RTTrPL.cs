@@ -102,8 +102,7 @@ namespace RTTrP_Reader
             if (universeIndex == -1)
             {
                 // If not then initialise it
-                Application.Current.Dispatcher.Invoke(() => UniverseModules.Add(new UniverseModule(TempUniverseModule)));
-                RTTrPLUniverses.Add(new Universe(TempUniverseModule));
+                Application.Current.Dispatcher.Invoke(() => { UniverseModules.Add(new UniverseModule(TempUniverseModule)); RTTrPLUniverses.Add(new Universe(TempUniverseModule)); });
                 universeIndex = UniverseModules.Count - 1;
             }
 

@@ -22,6 +22,8 @@ namespace RTTrP_Reader
             this.WindowStyle = WindowStyle.SingleBorderWindow;
             Info.getAppVersion();
             this.version.Content = Info.currentAppVersion;
+            this.SetDebug();
+            this.SetRelease();
 
             this.StateChanged += MainWindow_stateChange;
 
@@ -42,6 +44,9 @@ namespace RTTrP_Reader
             this.SetupRTTrPLGrid();
             this.SetupArtNetGrid();
             this.SetupsACNGrid();
+
+            //capture the UI context, the capture thread adds Art-Net and sACN universes through it
+            Functions.uiContext = System.Threading.SynchronizationContext.Current;
         }
 
         [Conditional("DEBUG")]
