@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using RTTrP_Reader;
@@ -56,6 +57,16 @@ namespace RTTrP_Reader.Tests
             Functions.Sort(ArtNet.ArtNetUniverses);
 
             Assert.Equal(new[] { 1, 2, 10 }, ArtNet.ArtNetUniverses.Select(u => u.ID));
+        }
+
+        [Fact]
+        public void SortOrdersEqualElementsAmongTheOthers()
+        {
+            var numbers = new ObservableCollection<int> { 2, 1, 3, 1 };
+
+            Functions.Sort(numbers);
+
+            Assert.Equal(new[] { 1, 1, 2, 3 }, numbers);
         }
     }
 }

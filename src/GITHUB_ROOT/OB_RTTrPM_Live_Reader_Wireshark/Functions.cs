@@ -90,7 +90,7 @@ namespace RTTrP_Reader
         {
             List<T> sorted = collection.OrderBy(x => x).ToList();
             for (int i = 0; i < sorted.Count(); i++)
-                collection.Move(collection.IndexOf(sorted[i]), i);
+                collection.Move(Array.IndexOf(collection.ToArray(), sorted[i], i), i);
         }
 
         public static int AlphanumericCompare(string a, string b)
