@@ -316,7 +316,7 @@ namespace RTTrP_Reader
                     this.list_trackables.ItemsSource = RTTrPM.FilteredTrackables;
                 }
             }
-            catch (Exception) { }
+            catch (Exception) { Settings.pauseParsing = false; }
         }
 
         //RTTrPL: Sort and filter the universe module list (with sorting on specific button click)
@@ -349,7 +349,7 @@ namespace RTTrP_Reader
                     this.list_rttrpl_spot_universe.ItemsSource = RTTrPL.FilteredUniverseModules;
                 }
             }
-            catch (Exception) { }
+            catch (Exception) { Settings.pauseParsing = false; }
         }
 
         //RTTrPL: Sort and filter the universe list (in the output) (with sorting on specific button click)
@@ -382,7 +382,7 @@ namespace RTTrP_Reader
                     this.list_rttrpl_universe.ItemsSource = RTTrPL.FilteredRTTrPLUniverses;
                 }
             }
-            catch (Exception) { }
+            catch (Exception) { Settings.pauseParsing = false; }
         }
 
         //ArtNet: Sort and filter the universe list (with sorting on specific button click)
@@ -415,7 +415,7 @@ namespace RTTrP_Reader
                     this.list_artnet_universe.ItemsSource = ArtNet.FilteredArtNetUniverses;
                 }
             }
-            catch (Exception) { }
+            catch (Exception) { Settings.pauseParsing = false; }
         }
 
         //sACN: Sort and filter the universe list (with sorting on specific button click)
@@ -448,7 +448,7 @@ namespace RTTrP_Reader
                     this.list_sacn_universe.ItemsSource = SACN.FilteredsACNUniverses;
                 }
             }
-            catch (Exception) { }
+            catch (Exception) { Settings.pauseParsing = false; }
         }
 
         //Configure the Advanced Window (also used for showing/hiding elements)
