@@ -594,16 +594,16 @@ namespace RTTrP_Reader
 
             void ReadEulerWithBigEndianFloat()
             {
-                Trackables[trackable].ER1 = Functions.Round(Functions.ReverseEndian(binaryReader.ReadDouble()) * 57.29577951308232) + "°";
-                Trackables[trackable].ER2 = Functions.Round(Functions.ReverseEndian(binaryReader.ReadDouble()) * 57.29577951308232) + "°";
-                Trackables[trackable].ER3 = Functions.Round(Functions.ReverseEndian(binaryReader.ReadDouble()) * 57.29577951308232) + "°";
+                Trackables[trackable].ER1 = Functions.Round(Functions.ReverseEndian(binaryReader.ReadDouble()) * (180 / Math.PI)) + "°";
+                Trackables[trackable].ER2 = Functions.Round(Functions.ReverseEndian(binaryReader.ReadDouble()) * (180 / Math.PI)) + "°";
+                Trackables[trackable].ER3 = Functions.Round(Functions.ReverseEndian(binaryReader.ReadDouble()) * (180 / Math.PI)) + "°";
             }
 
             void ReadEulerWithLittleEndianFloat()
             {
-                Trackables[trackable].ER1 = Functions.Round(binaryReader.ReadDouble() * 57.29577951308232) + "°";
-                Trackables[trackable].ER2 = Functions.Round(binaryReader.ReadDouble() * 57.29577951308232) + "°";
-                Trackables[trackable].ER3 = Functions.Round(binaryReader.ReadDouble() * 57.29577951308232) + "°";
+                Trackables[trackable].ER1 = Functions.Round(binaryReader.ReadDouble() * (180 / Math.PI)) + "°";
+                Trackables[trackable].ER2 = Functions.Round(binaryReader.ReadDouble() * (180 / Math.PI)) + "°";
+                Trackables[trackable].ER3 = Functions.Round(binaryReader.ReadDouble() * (180 / Math.PI)) + "°";
             }
 
             Trackables[trackable].EType = packetModuleType;
