@@ -26,10 +26,10 @@ namespace RTTrP_Reader
                 mainSocket.Bind(ipEndPoint);
                 mainSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AcceptConnection, true);
 
-                byte[] byRotate = new byte[4] { 1, 0, 0, 0 };
+                byte[] byIn = new byte[4] { 1, 0, 0, 0 };
                 byte[] byOut = new byte[4] { 1, 0, 0, 0 };
 
-                mainSocket.IOControl(IOControlCode.ReceiveAll, byRotate, byOut);
+                mainSocket.IOControl(IOControlCode.ReceiveAll, byIn, byOut);
                 
                 mainSocket.BeginReceive(byteData, 0, byteData.Length, SocketFlags.None, new AsyncCallback(OnReceive), null);
             }
@@ -125,7 +125,7 @@ namespace RTTrP_Reader
             if (ipHeader.Flags == "More fragments to come" && ipHeader.FragmentationOffset == "8192")
             {
                 RawPacketData.MessageLength = 0;
-                RawPacketData.currentidentity = Convert.ToInt32(ipHeader.Identification); ;
+                RawPacketData.currentidentity = ipHeader.Identification;
 
                 // Copy the packet data into its data structure
                 Buffer.BlockCopy(ipHeader.Data, 0, RawPacketData.Data, RawPacketData.MessageLength, ipHeader.MessageLength);
