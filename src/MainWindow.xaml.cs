@@ -537,12 +537,12 @@ namespace RTTrP_Reader
         {
             if (this.list_destination_addresses.SelectedIndex == -1)
             {
-                NetworkAddresses.selectedDestinationAddresses = new DestinationAddress();
+                NetworkAddresses.selectedDestinationAddress = new DestinationAddress();
             }
-            else NetworkAddresses.selectedDestinationAddresses = this.list_destination_addresses.SelectedItem as DestinationAddress;
+            else NetworkAddresses.selectedDestinationAddress = this.list_destination_addresses.SelectedItem as DestinationAddress;
 
 
-            if(NetworkAddresses.selectedDestinationAddresses.RTTrPMEnabled)
+            if(NetworkAddresses.selectedDestinationAddress.RTTrPMEnabled)
             {
                 this.tab_rttrpm.IsEnabled = true;
 
@@ -553,7 +553,7 @@ namespace RTTrP_Reader
 
             }
 
-            if (NetworkAddresses.selectedDestinationAddresses.RTTrPLEnabled)
+            if (NetworkAddresses.selectedDestinationAddress.RTTrPLEnabled)
             {
                 this.tab_rttrpl.IsEnabled = true;
 
@@ -564,7 +564,7 @@ namespace RTTrP_Reader
 
             }
 
-            if (NetworkAddresses.selectedDestinationAddresses.ArtNetEnabled)
+            if (NetworkAddresses.selectedDestinationAddress.ArtNetEnabled)
             {
                 this.tab_artnet.IsEnabled = true;
 
@@ -575,7 +575,7 @@ namespace RTTrP_Reader
 
             }
 
-            if (NetworkAddresses.selectedDestinationAddresses.SACNEnabled)
+            if (NetworkAddresses.selectedDestinationAddress.SACNEnabled)
             {
                 this.tab_sacn.IsEnabled = true;
             }

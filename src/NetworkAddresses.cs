@@ -36,8 +36,8 @@ namespace RTTrP_Reader
         public static uint selectedDestinationPort;
 
         /// <summary>
-        /// The selected Destination Addresses
+        /// The selected Destination Address
         /// </summary>
-        public static DestinationAddress selectedDestinationAddresses = new DestinationAddress();
+        public static DestinationAddress selectedDestinationAddress = new DestinationAddress();
     }
 }

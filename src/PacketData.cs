@@ -100,7 +100,7 @@ namespace RTTrP_Reader
                             itemToCheck.RTTrPMEnabled = true;
                         }
                     }
-                    if (destinationAddress.Equals(NetworkAddresses.selectedDestinationAddresses.Address)
+                    if (destinationAddress.Equals(NetworkAddresses.selectedDestinationAddress.Address)
                         && (destinationPort == NetworkAddresses.selectedDestinationPort || NetworkAddresses.selectedDestinationPort == 0) && Settings.selectedTab == 1)
                     {
                         rttrpPacket.SourceAddress = sourceAddress.ToString();
@@ -156,7 +156,7 @@ namespace RTTrP_Reader
                             itemToCheck.RTTrPLEnabled = true;
                         }
                     }
-                    if (destinationAddress.Equals(NetworkAddresses.selectedDestinationAddresses.Address)
+                    if (destinationAddress.Equals(NetworkAddresses.selectedDestinationAddress.Address)
                         && (destinationPort == NetworkAddresses.selectedDestinationPort || NetworkAddresses.selectedDestinationPort == 0) && Settings.selectedTab == 2)
                     {
                         rttrpPacket.SourceAddress = sourceAddress.ToString();
@@ -213,7 +213,7 @@ namespace RTTrP_Reader
                         itemToCheck.ArtNetEnabled = true;
                     }
                 }
-                if (destinationAddress.Equals(NetworkAddresses.selectedDestinationAddresses.Address)
+                if (destinationAddress.Equals(NetworkAddresses.selectedDestinationAddress.Address)
                     && (destinationPort == NetworkAddresses.selectedDestinationPort || NetworkAddresses.selectedDestinationPort == 0) && Settings.selectedTab == 3)
                 {
                     rttrpPacket.SourceAddress = sourceAddress.ToString();
