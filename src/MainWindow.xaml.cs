@@ -608,7 +608,7 @@ namespace RTTrP_Reader
                         this.border_rttrpm.Background = (System.Windows.Media.Brush)new System.Windows.Media.BrushConverter().ConvertFrom("#BF2AA1FC");
                         Settings.selectedTab = 1;
                         this.btn_info.IsEnabled = true;
-                        this.btn_info.Opacity = 100 / 100;
+                        this.btn_info.Opacity = 1;
                         Settings.destinationPortSet = false;
                         NetworkAddresses.selectedDestinationPort = 0;
                         break;
@@ -616,7 +616,7 @@ namespace RTTrP_Reader
                         this.border_rttrpl.Background = (System.Windows.Media.Brush)new System.Windows.Media.BrushConverter().ConvertFrom("#BF2AA1FC");
                         Settings.selectedTab = 2;
                         this.btn_info.IsEnabled = true;
-                        this.btn_info.Opacity = 100 / 100;
+                        this.btn_info.Opacity = 1;
                         Settings.destinationPortSet = false;
                         NetworkAddresses.selectedDestinationPort = 0;
                         break;
@@ -624,7 +624,7 @@ namespace RTTrP_Reader
                         this.border_artnet.Background = (System.Windows.Media.Brush)new System.Windows.Media.BrushConverter().ConvertFrom("#BF2AA1FC");
                         Settings.selectedTab = 3;
                         this.btn_info.IsEnabled = true;
-                        this.btn_info.Opacity = 100 / 100;
+                        this.btn_info.Opacity = 1;
                         Settings.destinationPortSet = false;
                         NetworkAddresses.selectedDestinationPort = 0;
                         break;
@@ -632,7 +632,7 @@ namespace RTTrP_Reader
                         this.border_sacn.Background = (System.Windows.Media.Brush)new System.Windows.Media.BrushConverter().ConvertFrom("#BF2AA1FC");
                         Settings.selectedTab = 4;
                         this.btn_info.IsEnabled = true;
-                        this.btn_info.Opacity = 100 / 100;
+                        this.btn_info.Opacity = 1;
                         Settings.destinationPortSet = false;
                         NetworkAddresses.selectedDestinationPort = 0;
                         break;
