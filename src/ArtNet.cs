@@ -39,7 +39,7 @@ namespace RTTrP_Reader
                 }
 
                 // Convert Sub Net and Sub Universe to a single Universe       
-                tempUniverse.ID = (tempUniverse.SubNet * 20) + tempUniverse.SubUniverse;
+                tempUniverse.ID = (tempUniverse.SubNet * 256) + tempUniverse.SubUniverse;
 
                 // Check the list for an existing universe and add it if not already exist                
                 int universesCheck = Functions.CheckForUniverse(ArtNetUniverses, tempUniverse);                                                              

@@ -175,6 +175,7 @@ namespace RTTrP_Reader
             switch (this.WindowState)
             {
                 case WindowState.Normal:
+                case WindowState.Maximized:
                     if (Settings.advancedWindowVisible) this.advancedWindow.Show();
                     break;
 

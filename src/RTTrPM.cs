@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Threading;
@@ -31,6 +32,11 @@ namespace RTTrP_Reader
         private static BinaryReader binaryReader;
 
         private static RTTrPPacket rttrpPacket;
+
+        /// <summary>
+        /// The unknown module types already warned of
+        /// </summary>
+        private static HashSet<byte> unknownModuleTypes = new HashSet<byte>();
 
         /// <summary>
         /// Decodes the input RTTrPM
@@ -161,9 +167,17 @@ namespace RTTrP_Reader
                                     break;
                             }
                         }
+                        else
+                        {
+                            SkipModule();
+                        }
                         break;
                     default:
-                        MessageBox.Show("Unknown RTTrPM module type received: " + newModuleType, "RTTrP Reader", MessageBoxButton.OK, MessageBoxImage.Warning);
+                        SkipModule();
+                        if (unknownModuleTypes.Add(newModuleType))
+                        {
+                            uiContext.Post(x => MessageBox.Show("Unknown RTTrPM module type received: " + newModuleType, "RTTrP Reader", MessageBoxButton.OK, MessageBoxImage.Warning), null);
+                        }
                         break;
                 }
             }
@@ -749,6 +763,15 @@ namespace RTTrP_Reader
             Trackables[trackable].ER1 = "-";
             Trackables[trackable].ER2 = "-";
             Trackables[trackable].ER3 = "-";
+        }
+
+        /// <summary>
+        /// Skips the rest of a module that is not read, its size counts the type and size fields
+        /// </summary>
+        private static void SkipModule()
+        {
+            ushort size = rttrpPacket.IntegerEndianBig ? Functions.ReverseEndian(binaryReader.ReadUInt16()) : binaryReader.ReadUInt16();
+            binaryReader.ReadBytes(size - 3);
         }
 
         private static void ClearZone(int trackable)

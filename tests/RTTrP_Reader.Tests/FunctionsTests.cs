@@ -10,7 +10,7 @@ namespace RTTrP_Reader.Tests
     {
         public FunctionsTests()
         {
-            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            SynchronizationContext.SetSynchronizationContext(new WindowContext());
             ArtNet.ArtNetUniverses.Clear();
             RTTrPM.Trackables.Clear();
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
@@ -10,13 +11,25 @@ using Xunit;
 
 namespace RTTrP_Reader.Tests
 {
+    // Runs Send inline as the window's dispatcher does, and counts what is posted to the window instead of showing it
+    class WindowContext : SynchronizationContext
+    {
+        public static int Posted;
+
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            Posted++;
+        }
+    }
+
     public class PacketTests
     {
         public PacketTests()
         {
-            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            SynchronizationContext.SetSynchronizationContext(new WindowContext());
             ArtNet.ArtNetUniverses.Clear();
             SACN.sACNUniverses.Clear();
+            RTTrPM.Trackables.Clear();
         }
 
         // An IPv4 packet holding a UDP datagram, as the raw socket delivers it
@@ -52,10 +65,10 @@ namespace RTTrP_Reader.Tests
             return binaryReader;
         }
 
-        static byte[] ArtDmx(byte opCodeHigh, byte subUniverse, byte[] levels)
+        static byte[] ArtDmx(byte opCodeHigh, byte subUniverse, byte[] levels, byte net = 0)
         {
             byte[] header = Encoding.ASCII.GetBytes("Art-Net\0");
-            byte[] fields = { 0x00, opCodeHigh, 0, 14, 9, 0, subUniverse, 0, (byte)(levels.Length >> 8), (byte)levels.Length };
+            byte[] fields = { 0x00, opCodeHigh, 0, 14, 9, 0, subUniverse, net, (byte)(levels.Length >> 8), (byte)levels.Length };
             return header.Concat(fields).Concat(levels).ToArray();
         }
 
@@ -76,6 +89,21 @@ namespace RTTrP_Reader.Tests
             levels.CopyTo(packet, 126);
             return packet;
         }
+
+        // A big endian RTTrPM trackable of packet type 81 named "Actor", holding the given modules
+        static BinaryReader Trackable(params byte[][] modules)
+        {
+            byte[] header = { 81, 0, 0, 5, (byte)'A', (byte)'c', (byte)'t', (byte)'o', (byte)'r', 0, 0, 0, 7, (byte)modules.Length };
+            return new BinaryReader(new MemoryStream(header.Concat(modules.SelectMany(m => m)).ToArray()));
+        }
+
+        static byte[] Centroid(double x, double y, double z)
+        {
+            byte[] module = { 2, 0, 29, 0, 4 };
+            return module.Concat(new[] { x, y, z }.SelectMany(v => BitConverter.GetBytes(v).Reverse())).ToArray();
+        }
+
+        static readonly RTTrPPacket bigEndian = new RTTrPPacket { IntegerEndianBig = true, FloatPointEndianBig = true };
 
         static byte[] Levels(int count, int start)
         {
@@ -104,6 +132,15 @@ namespace RTTrP_Reader.Tests
 
             Assert.Single(ArtNet.ArtNetUniverses);
             Assert.Equal(101, Level(ArtNet.ArtNetUniverses, 2));
+        }
+
+        [Fact]
+        public void ArtDmxFilesEachNetAndSubUniverseUnderItsOwnPortAddress()
+        {
+            ArtNet.Read(Receive(ArtDmx(0x50, 0x15, Levels(2, 1), 1)));
+            ArtNet.Read(Receive(ArtDmx(0x50, 0x29, Levels(2, 7))));
+
+            Assert.Equal(new[] { 0x29, 0x115 }, ArtNet.ArtNetUniverses.Select(u => u.ID).OrderBy(id => id));
         }
 
         [Fact]
@@ -155,8 +192,8 @@ namespace RTTrP_Reader.Tests
         [Theory]
         [InlineData(0x0000, "0", "0")]
         [InlineData(0x4000, "0", "0")]
-        [InlineData(0x2000, "More fragments to come", "8192")]
-        [InlineData(0x20B9, "More fragments to come", "8377")]
+        [InlineData(0x2000, "More fragments to come", "0")]
+        [InlineData(0x20B9, "More fragments to come", "185")]
         [InlineData(0x00B9, "0", "185")]
         public void IPHeaderTellsWholePacketsFromFragments(int flagsAndOffset, string flags, string fragmentationOffset)
         {
@@ -181,6 +218,42 @@ namespace RTTrP_Reader.Tests
             byte[] datagram = Datagram(Levels(4, 1), 0, protocol);
 
             Assert.Equal(expected, new IPHeader(datagram, datagram.Length).ProtocolType);
+        }
+
+        [Theory]
+        [InlineData(3, "Stage")]
+        [InlineData(1, "-N/A-")]
+        public void RTTrPMTrackableReadsItsCentroidAndZones(int version, string zone)
+        {
+            byte[] zones = { 34, 0, 11, 1, 8, 5, (byte)'S', (byte)'t', (byte)'a', (byte)'g', (byte)'e' };
+            Settings.RTTrPMVersion = version;
+            try
+            {
+                RTTrPM.Read(Trackable(zones, Centroid(1.5, -2.25, 3)), bigEndian);
+            }
+            finally
+            {
+                Settings.RTTrPMVersion = 3;
+            }
+
+            Trackable trackable = Assert.Single(RTTrPM.Trackables);
+            Assert.Equal("Actor", trackable.TrackableName);
+            Assert.Equal(7u, trackable.TrackableTimestamp);
+            Assert.Equal((1.5).ToString("F6"), trackable.CentroidX);
+            Assert.Equal((-2.25).ToString("F6"), trackable.CentroidY);
+            Assert.Equal(zone, Assert.Single(trackable.ZoneIDs));
+        }
+
+        [Fact]
+        public void RTTrPMUnknownModuleIsSkippedAndWarnedOfOnce()
+        {
+            int posted = WindowContext.Posted;
+
+            RTTrPM.Read(Trackable(new byte[] { 5, 0, 7, 1, 2, 3, 4 }, Centroid(1.5, 0, 0)), bigEndian);
+            RTTrPM.Read(Trackable(new byte[] { 5, 0, 7, 1, 2, 3, 4 }, Centroid(2.5, 0, 0)), bigEndian);
+
+            Assert.Equal((2.5).ToString("F6"), Assert.Single(RTTrPM.Trackables).CentroidX);
+            Assert.Equal(posted + 1, WindowContext.Posted);
         }
     }
 }
