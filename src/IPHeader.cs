@@ -35,7 +35,7 @@ namespace RTTrP_Reader
 
             // More Fragments is the lowest of the three flag bits, the reserved and Don't Fragment bits are left out
             Flags = (flagsAndOffset & 0x2000) != 0 ? "More fragments to come" : "0";
-            FragmentationOffset = (flagsAndOffset & 0x1FFF).ToString();
+            FragmentationOffset = (flagsAndOffset & 0x3FFF).ToString();
 
             // Copy the data after the header
             MessageLength = totalLength - headerLength;

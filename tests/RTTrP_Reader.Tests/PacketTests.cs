@@ -192,8 +192,8 @@ namespace RTTrP_Reader.Tests
         [Theory]
         [InlineData(0x0000, "0", "0")]
         [InlineData(0x4000, "0", "0")]
-        [InlineData(0x2000, "More fragments to come", "0")]
-        [InlineData(0x20B9, "More fragments to come", "185")]
+        [InlineData(0x2000, "More fragments to come", "8192")]
+        [InlineData(0x20B9, "More fragments to come", "8377")]
         [InlineData(0x00B9, "0", "185")]
         public void IPHeaderTellsWholePacketsFromFragments(int flagsAndOffset, string flags, string fragmentationOffset)
         {
